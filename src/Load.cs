@@ -30,9 +30,10 @@ namespace Loaded
         /// </summary>
         private string partUrl = AppDomain.CurrentDomain.BaseDirectory + "\\wav\\";
         /// <summary>
-        /// The file name is appended to this query unescaped.
+        /// The file name is appended to this query unescaped. LOADED_AUDIO_URL, where set, stands
+        /// in its place.
         /// </summary>
-        private string destination = "https://dubbing-audio.example/serve_audio.php?file=";
+        private string destination = Environment.GetEnvironmentVariable("LOADED_AUDIO_URL") ?? "https://dubbing-audio.example/serve_audio.php?file=";
         /// <summary>
         /// Set while a request is in flight, so an overlapping tick cannot start a second download
         /// into the same file.
