@@ -20,7 +20,6 @@ namespace Loaded.Tests
         public LoadTests(AudioServer server)
         {
             this.server = server;
-            AppStatus.isClassic = false;
         }
 
         /// <summary>
