@@ -225,7 +225,11 @@ namespace Loaded
 
             BitBlt(memDC, 0, 0, 1, 1, hDC, x, y, 0x00CC0020); // SRC_COPY
 
-            Color pixelColor = Image.FromHbitmap(bitmap).GetPixel(0, 0);
+            Color pixelColor;
+            using (Bitmap image = Image.FromHbitmap(bitmap))
+            {
+                pixelColor = image.GetPixel(0, 0);
+            }
 
             // The old bitmap is selected back before our bitmap is deleted, because a bitmap still
             // selected into a DC cannot be freed.
@@ -273,9 +277,12 @@ namespace Loaded
                 {
                     // A probe for a fixed recording. Any success status means the key is accepted.
                     string testFileUrl = destination + "26389-197-accept.wav";
-                    correctKey = await CheckConnectionWithKey(currentKey, testFileUrl);
+                    bool? keyAnswer = await CheckConnectionWithKey(currentKey, testFileUrl);
+                    correctKey = keyAnswer == true;
                     System.Console.WriteLine("Return key 3");
-                    lastKey = currentKey;
+                    // Without an answer from the server the key stays unchecked, so the next tick
+                    // asks again.
+                    if (keyAnswer != null) lastKey = currentKey;
                 }
                 if (!correctColors)
                 {
@@ -347,11 +354,11 @@ namespace Loaded
             }
         }
         /// <summary>
-        /// Returns true for any 2xx status. For a non-success status or an HttpRequestException it
-        /// sets infoKey and returns false. Other exceptions, such as a timeout, are not caught
-        /// here.
+        /// Returns true for any 2xx status. For a non-success status it sets infoKey and returns
+        /// false, and for an HttpRequestException it sets infoKey and returns null. Other
+        /// exceptions, such as a timeout, are not caught here.
         /// </summary>
-        private async Task<bool> CheckConnectionWithKey(string apiKey, string url)
+        private async Task<bool?> CheckConnectionWithKey(string apiKey, string url)
         {
             using (var httpClient = new HttpClient())
             {
@@ -380,7 +387,7 @@ namespace Loaded
                 {
                     // Wystąpił błąd podczas połączenia z serwerem
                     infoKey = "Błąd podczas połączenia z serwerem";
-                    return false;
+                    return null;
                 }
             }
         }
@@ -535,6 +542,9 @@ namespace Loaded
             if (desiredOutput == null)
             {
                 Console.WriteLine("Nie znaleziono odpowiedniego wyjścia dla monitora.");
+                device.Dispose();
+                adapter.Dispose();
+                factory.Dispose();
                 return null;
             }
 
@@ -592,6 +602,8 @@ namespace Loaded
                         if (screenX < 0 || screenY < 0 || screenX >= textureDescription.Width || screenY >= textureDescription.Height)
                         {
                             Console.WriteLine("Współrzędne piksela wykraczają poza rozmiar tekstury.");
+                            device.ImmediateContext.UnmapSubresource(texture, 0);
+                            savedTexture.Dispose();
                             break;
                         }
 

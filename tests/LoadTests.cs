@@ -108,6 +108,20 @@ namespace Loaded.Tests
         }
 
         [Fact]
+        public async Task AKeyCheckThatCannotReachTheServerIsMadeAgainOnTheNextTick()
+        {
+            server.Dispose();
+            var load = Start();
+            EventsApp.ClickOk(AudioServer.Key);
+            await load.DetectTimeI();
+            string unreachable = info;
+            server.Run();
+            await load.DetectTimeI();
+            Assert.Equal("Błąd podczas połączenia z serwerem", unreachable);
+            Assert.Equal("Połączono", info);
+        }
+
+        [Fact]
         public async Task NothingIsDecodedWithoutTheGameWindowAtStartOrWithMarkersNotReset()
         {
             server.Add("244668-102030-progress.wav", "recording");

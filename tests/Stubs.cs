@@ -16,7 +16,8 @@ namespace Loaded.Tests
         public const string Key = "test-key";
         public static readonly string Stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));
         readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        readonly Process process;
+        readonly int port;
+        Process process;
 
         public AudioServer()
         {
@@ -27,10 +28,18 @@ namespace Loaded.Tests
             Add("26389-197-accept.wav", "key probe");
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            process = Process.Start(new ProcessStartInfo("python3", $"\"{Stubs}/audioserver.py\" \"{folder}\" {Key} {port}") { UseShellExecute = false });
             Environment.SetEnvironmentVariable("LOADED_AUDIO_URL", $"http://127.0.0.1:{port}/serve_audio.php?file=");
+            Run();
+        }
+
+        /// <summary>
+        /// Starts the server, again after <see cref="Dispose"/> if need be, and waits for its port.
+        /// </summary>
+        public void Run()
+        {
+            process = Process.Start(new ProcessStartInfo("python3", $"\"{Stubs}/audioserver.py\" \"{folder}\" {Key} {port}") { UseShellExecute = false });
             for (int i = 0; i < 100; i++)
             {
                 try { new TcpClient("127.0.0.1", port).Close(); break; }
@@ -40,7 +49,11 @@ namespace Loaded.Tests
 
         public void Add(string name, string content) => File.WriteAllText(Path.Combine(folder, name), content);
 
-        public void Dispose() => process.Kill();
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+        }
     }
 
     /// <summary>
