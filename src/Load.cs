@@ -223,7 +223,7 @@ namespace Loaded
             IntPtr bitmap = CreateCompatibleBitmap(hDC, 1, 1);
             IntPtr oldBitmap = SelectObject(memDC, bitmap);
 
-            BitBlt(memDC, 0, 0, 1, 1, hDC, x, y, 0x00CC0020); // SRC_COPY
+            BitBlt(memDC, 0, 0, 1, 1, hDC, x, y, SRCCOPY);
 
             Color pixelColor;
             using (Bitmap image = Image.FromHbitmap(bitmap))
