@@ -247,10 +247,8 @@ namespace Loaded
         /// </summary>
         public async Task DetectTimeI()
         {
-            int x = 0; // przykładowa wartość
-            int y = 0; // przykładowa wartość
             System.Console.WriteLine("Tick");
-            Color color = GetPixelColor(x, y);
+            Color color = GetPixelColor(0, 0);
             var color2 = Color.Black;
             var color3 = Color.Black;
             // Marker spacing depends on the client type set by CheckStatus. Pixels 0, 5 and 10 are
@@ -427,8 +425,6 @@ namespace Loaded
         private string ParseToSuffx(Color color)
         {
             string r = color.R.ToString();
-            string g = color.G.ToString();
-            string b = color.B.ToString();
             ProcessType type = ProcessType.accept;
             if (r[0] == '1')
                 type = ProcessType.accept;
@@ -487,8 +483,7 @@ namespace Loaded
                 ppath = directory.FullName;
             }
             string directoryName = Path.GetFileName(ppath.TrimEnd(Path.DirectorySeparatorChar));
-            bool value = directoryName.Contains("_classic_");
-            if (value) AppStatus.isClassic = true; else AppStatus.isClassic = false;
+            AppStatus.isClassic = directoryName.Contains("_classic_");
         }
 
         public void ChangeGraphic()
