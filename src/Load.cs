@@ -121,7 +121,7 @@ namespace Loaded
         public async void DownloadFile(string key, string nameFile)
         {
             var fullPath = partUrl + nameFile;
-            var urlDonload = destination + nameFile;
+            var urlDownload = destination + nameFile;
             if (!System.IO.File.Exists(fullPath))
             {
                 // Sprawdź, czy plik istnieje, jak nie to utwórz go
@@ -149,7 +149,7 @@ namespace Loaded
                                 processDownload = true;
                                 httpClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + key);
                                 // Pobierz plik i zapisz go do pliku
-                                byte[] responseBytes = await httpClient.GetByteArrayAsync(urlDonload);
+                                byte[] responseBytes = await httpClient.GetByteArrayAsync(urlDownload);
                                 fileStream.Write(responseBytes, 0, responseBytes.Length);
                                 Console.WriteLine("Plik został pobrany i zapisany pomyślnie. do :" + fullPath);
                                 processDownload = false;
@@ -248,20 +248,20 @@ namespace Loaded
         public async Task DetectTimeI()
         {
             System.Console.WriteLine("Tick");
-            Color color = GetPixelColor(0, 0);
-            var color2 = Color.Black;
-            var color3 = Color.Black;
+            Color questColor = GetPixelColor(0, 0);
+            var npcColor = Color.Black;
+            var statusColor = Color.Black;
             // Marker spacing depends on the client type set by CheckStatus. Pixels 0, 5 and 10 are
             // used on classic, and 0, 4 and 8 otherwise.
             if (AppStatus.isClassic)
             {
-                color2 = GetPixelColor(5, 0);
-                color3 = GetPixelColor(10, 0);
+                npcColor = GetPixelColor(5, 0);
+                statusColor = GetPixelColor(10, 0);
             }
             else
             {
-                color2 = GetPixelColor(4, 0);
-                color3 = GetPixelColor(8, 0);
+                npcColor = GetPixelColor(4, 0);
+                statusColor = GetPixelColor(8, 0);
             }
             if (!correctRunProgram)
             {
@@ -286,7 +286,7 @@ namespace Loaded
                 {
                     // Passes once the quest and speaker pixels are both black, which is the
                     // add-on's reset state. Once true it stays true.
-                    if (color.ToArgb() == colorReset.ToArgb() && color2.ToArgb() == colorReset.ToArgb())
+                    if (questColor.ToArgb() == colorReset.ToArgb() && npcColor.ToArgb() == colorReset.ToArgb())
                     {
                         correctColors = true;
                         infoColors = "Game is Run Correct";
@@ -332,11 +332,11 @@ namespace Loaded
                 System.Console.WriteLine("Return 2");
             }
             
-            var npc = ParseToID(color2);
-            var status = ParseToSuffx(color3);
+            var npc = ParseToID(npcColor);
+            var status = ParseToSuffx(statusColor);
             // Gives quest-speaker-stage.wav. For example, pixel (123,145,167) with speaker
-            // (110,120,130) and red 215 on color3 gives "234567-102030-progress.wav".
-            string final = ParseToID(color) + "-" + npc + "-" + status+".wav";
+            // (110,120,130) and red 215 on statusColor gives "234567-102030-progress.wav".
+            string final = ParseToID(questColor) + "-" + npc + "-" + status+".wav";
 
             System.Console.WriteLine("nr QUEST: " + final);
             System.Console.WriteLine("nr NPC: " + npc);
@@ -412,11 +412,11 @@ namespace Loaded
             string b = color.B.ToString();
 
             // Usuwanie pierwszego znaku (cyfry) z otrzymanego ciągu
-            string rHex = r.Remove(0, 1);
-            string gHex = g.Remove(0, 1);
-            string bHex = b.Remove(0, 1);
+            string rRest = r.Remove(0, 1);
+            string gRest = g.Remove(0, 1);
+            string bRest = b.Remove(0, 1);
 
-            return rHex + gHex + bHex;
+            return rRest + gRest + bRest;
         }
         /// <summary>
         /// Only the first decimal digit of red counts. 1 gives accept, 2 gives progress, 3 gives
@@ -472,17 +472,17 @@ namespace Loaded
         /// </summary>
         public void CheckStatus()
         {
-            string ppath = AppDomain.CurrentDomain.BaseDirectory;
+            string path = AppDomain.CurrentDomain.BaseDirectory;
             for (int i = 0; i < 4; i++)
             {
-                DirectoryInfo directory = Directory.GetParent(ppath);
+                DirectoryInfo directory = Directory.GetParent(path);
                 if (directory == null)
                 {
                     break; // Jeżeli katalog nie ma rodzica, to przerwij pętlę
                 }
-                ppath = directory.FullName;
+                path = directory.FullName;
             }
-            string directoryName = Path.GetFileName(ppath.TrimEnd(Path.DirectorySeparatorChar));
+            string directoryName = Path.GetFileName(path.TrimEnd(Path.DirectorySeparatorChar));
             AppStatus.isClassic = directoryName.Contains("_classic_");
         }
 
