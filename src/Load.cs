@@ -245,7 +245,7 @@ namespace Loaded
         /// Runs each tick. Until the key, the colours and the window have all passed, it only
         /// verifies. After that it decodes three marker pixels into a file name.
         /// </summary>
-        public async Task DetectTimeI()
+        public async Task DetectMarkers()
         {
             System.Console.WriteLine("Tick");
             Color questColor = GetPixelColor(0, 0);
@@ -333,7 +333,7 @@ namespace Loaded
             }
             
             var npc = ParseToID(npcColor);
-            var status = ParseToSuffx(statusColor);
+            var status = ParseToSuffix(statusColor);
             // Gives quest-speaker-stage.wav. For example, pixel (123,145,167) with speaker
             // (110,120,130) and red 215 on statusColor gives "234567-102030-progress.wav".
             string final = ParseToID(questColor) + "-" + npc + "-" + status+".wav";
@@ -422,7 +422,7 @@ namespace Loaded
         /// Only the first decimal digit of red counts. 1 gives accept, 2 gives progress, 3 gives
         /// complete, and anything else gives accept. For example, R=215 gives progress.
         /// </summary>
-        private string ParseToSuffx(Color color)
+        private string ParseToSuffix(Color color)
         {
             string r = color.R.ToString();
             ProcessType type = ProcessType.accept;
@@ -493,7 +493,7 @@ namespace Loaded
         {
             System.Console.WriteLine("On Tick");
             // Not awaited, so ticks can overlap while verification waits on the server.
-            DetectTimeI();
+            DetectMarkers();
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace Loaded.Tests
         {
             var load = Start();
             EventsApp.ClickOk(AudioServer.Key);
-            await load.DetectTimeI();
+            await load.DetectMarkers();
             return load;
         }
 
@@ -54,7 +54,7 @@ namespace Loaded.Tests
             server.Add(name, "recording");
             var load = await Verified();
             game.Markers(markers);
-            await load.DetectTimeI();
+            await load.DetectMarkers();
             Assert.Equal("recording", ReadWhen(Wav(name), "recording"));
             return load;
         }
@@ -97,13 +97,13 @@ namespace Loaded.Tests
         {
             var load = Start();
             EventsApp.ClickOk("");
-            await load.DetectTimeI();
+            await load.DetectMarkers();
             Assert.Equal("", info);
             EventsApp.ClickOk("wrong-key");
-            await load.DetectTimeI();
+            await load.DetectMarkers();
             Assert.Equal("Klucz Niepoprawny", info);
             EventsApp.ClickOk(AudioServer.Key);
-            await load.DetectTimeI();
+            await load.DetectMarkers();
             Assert.Equal("Połączono", info);
         }
 
@@ -113,10 +113,10 @@ namespace Loaded.Tests
             server.Dispose();
             var load = Start();
             EventsApp.ClickOk(AudioServer.Key);
-            await load.DetectTimeI();
+            await load.DetectMarkers();
             string unreachable = info;
             server.Run();
-            await load.DetectTimeI();
+            await load.DetectMarkers();
             Assert.Equal("Błąd podczas połączenia z serwerem", unreachable);
             Assert.Equal("Połączono", info);
         }
@@ -133,8 +133,8 @@ namespace Loaded.Tests
                 foreach (var load in new[] { withoutWindow, notReset })
                 {
                     load.OnOK(AudioServer.Key);
-                    await load.DetectTimeI();
-                    await load.DetectTimeI();
+                    await load.DetectMarkers();
+                    await load.DetectMarkers();
                 }
             }
             Thread.Sleep(300);
@@ -150,12 +150,12 @@ namespace Loaded.Tests
                 var load = await Downloaded(game, Progress, "234567-102030-progress.wav");
 
                 File.WriteAllText(path, "kept");
-                await load.DetectTimeI();
+                await load.DetectMarkers();
                 Thread.Sleep(300);
                 Assert.Equal("kept", File.ReadAllText(path));
 
                 game.Markers("0,0,0 0,0,0 0,0,0");
-                await load.DetectTimeI();
+                await load.DetectMarkers();
                 Assert.Equal("", File.ReadAllText(path));
             }
         }
@@ -168,12 +168,12 @@ namespace Loaded.Tests
             {
                 var load = await Verified();
                 game.Markers("150,160,170 110,120,130 35,0,0");
-                await load.DetectTimeI();
+                await load.DetectMarkers();
                 Thread.Sleep(500);
                 Assert.Equal("", File.ReadAllText(path));
 
                 server.Add("506070-102030-complete.wav", "late recording");
-                await load.DetectTimeI();
+                await load.DetectMarkers();
                 Assert.Equal("late recording", ReadWhen(path, "late recording"));
             }
         }
@@ -203,11 +203,11 @@ namespace Loaded.Tests
                 load = new Load();
                 load.CheckStatus();
                 load.OnOK(key);
-                load.DetectTimeI().Wait();
+                load.DetectMarkers().Wait();
                 return AppStatus.isClassic;
             }
 
-            public void Tick() => load.DetectTimeI().Wait();
+            public void Tick() => load.DetectMarkers().Wait();
         }
 
         [Fact]
@@ -252,7 +252,7 @@ namespace Loaded.Tests
         [InlineData(90, "accept")]
         public void StageComesFromTheFirstDigitOfRed(int red, string stage)
         {
-            Assert.Equal(stage, CallPrivate("ParseToSuffx", Color.FromArgb(red, 0, 0)));
+            Assert.Equal(stage, CallPrivate("ParseToSuffix", Color.FromArgb(red, 0, 0)));
         }
 
         [Fact]
